@@ -38,10 +38,10 @@ namespace OverclockingXtuSdkWrapper
         }
 
         /// <summary>
-        /// A second source is created here on top of the static Log, yet every write goes to Log,
-        /// so this instance only routes calls.
+        /// The static Log itself: a second source with the same GUID would keep listeners from
+        /// enabling either.
         /// </summary>
-        private ETW_EventSource eventSource = new ETW_EventSource();
+        private ETW_EventSource eventSource = ETW_EventSource.Log;
 
         /// <summary>
         ///     Sends error messages

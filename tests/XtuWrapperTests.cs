@@ -137,6 +137,7 @@ namespace OverclockingTests
         {
             var handler = new RecordingHandler();
             _machine.BenchmarkScore = 1234.5m;
+            _machine.BenchmarkSeconds = 0;
             _wrapper.InitializeBenchmarkSDK();
             Assert.True(_wrapper.RegisterToXTUBenchmarkEvents());
             Assert.True(_wrapper.RegisterToXTUBenchmarkCOMEvents(handler, EventType.Benchmark_Run));

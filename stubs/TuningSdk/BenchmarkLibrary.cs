@@ -1,5 +1,5 @@
-// Stand-in for the tuning SDK's benchmark library: a run completes on another thread with the
-// simulated machine's score.
+// Stand-in for the tuning SDK's benchmark library: a run takes the simulated machine's benchmark
+// time, then completes on another thread with its score.
 using System;
 using System.Threading.Tasks;
 using TuningSdk;
@@ -41,8 +41,9 @@ namespace Intel.Benchmark.SDK.Profile
 
         public void StartBenchmarkRun(BenchmarkId benchmarkId)
         {
-            var result = new XtuBenchmarkData { Status = BenchmarkStatus.BenchmarkCompleted, BenchmarkScore = SimulatedMachine.Current.BenchmarkScore };
-            Task.Run(() => BenchmarkfullRunCompleted?.Invoke(result));
+            var machine = SimulatedMachine.Current;
+            var result = new XtuBenchmarkData { Status = BenchmarkStatus.BenchmarkCompleted, BenchmarkScore = machine.BenchmarkScore };
+            Task.Delay(TimeSpan.FromSeconds(machine.BenchmarkSeconds)).ContinueWith(_ => BenchmarkfullRunCompleted?.Invoke(result));
         }
     }
 }

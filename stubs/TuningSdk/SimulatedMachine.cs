@@ -31,6 +31,7 @@ namespace TuningSdk
             [0x3F2] = 5200m, [0x3F3] = 3900m, [0xA1000001] = 62m, [0x3E8] = 125m, [0x3F0] = 35m,
         };
         public decimal BenchmarkScore { get; set; } = 24000m;
+        public double BenchmarkSeconds { get; set; } = 1;
         public bool Asleep { get; private set; }
 
         /// <summary>The SDK's service runs unless the machine reports it stopped.</summary>

@@ -18,7 +18,7 @@ namespace OverclockingTests
     public class ClientSdkTests : IAsyncLifetime
     {
         private readonly string _pipeName = "oc-test-" + Guid.NewGuid().ToString("N");
-        private readonly SimulatedMachine _machine = SimulatedMachine.Current = new SimulatedMachine { BenchmarkSeconds = 0 };
+        private readonly SimulatedMachine _machine = SimulatedMachine.Current = new SimulatedMachine();
         private readonly BlockingCollection<object> _events = new BlockingCollection<object>();
         private PluginService _service;
         private ISDKClientChannel _channel;

@@ -84,6 +84,9 @@ namespace OverclockingTests
             _wrapper.StartMonitoring();
             Assert.Equal(-1, _wrapper.GetPackageTemp(out int code));
             Assert.Equal(1, code);
+            _machine.MonitorValues[0x3F2] = null;
+            Assert.Equal(-1, _wrapper.GetMaxPCoreFreq(out code));
+            Assert.Equal(2, code);
             _wrapper.StopMonitoring();
             Assert.Equal(-1, _wrapper.GetPackageTDP(out code));
             Assert.Equal(2, code);

@@ -660,8 +660,9 @@ namespace OverclockingXtuSdkWrapper
                 // being read.
                 if (_theOcLib.MonitoringLib.MonitorIsReady(MonitorMaxPCoreFreq))
                 {
+                    decimal value = _theOcLib.MonitoringLib.GetValue(MonitorMaxPCoreFreq);
                     MonitorUnavailable = 0;
-                    return _theOcLib.MonitoringLib.GetValue(MonitorMaxPCoreFreq);
+                    return value;
 
                 }
                 else
@@ -690,8 +691,9 @@ namespace OverclockingXtuSdkWrapper
             {
                 if (_theOcLib.MonitoringLib.MonitorIsReady(MonitorMaxECoreFreq))
                 {
+                    decimal value = _theOcLib.MonitoringLib.GetValue(MonitorMaxECoreFreq);
                     MonitorUnavailable = 0;
-                    return _theOcLib.MonitoringLib.GetValue(MonitorMaxECoreFreq);
+                    return value;
                 }
                 else
                 {
@@ -719,8 +721,9 @@ namespace OverclockingXtuSdkWrapper
             {
                 if (_theOcLib.MonitoringLib.MonitorIsReady(MonitorPackageTemp))
                 {
+                    decimal value = _theOcLib.MonitoringLib.GetValue(MonitorPackageTemp);
                     MonitorUnavailable = 0;
-                    return _theOcLib.MonitoringLib.GetValue(MonitorPackageTemp);
+                    return value;
                 }
 
                 else
@@ -749,8 +752,9 @@ namespace OverclockingXtuSdkWrapper
             {
                 if (_theOcLib.MonitoringLib.MonitorIsReady(MonitorPackageTDP))
                 {
+                    decimal value = _theOcLib.MonitoringLib.GetValue(MonitorPackageTDP);
                     MonitorUnavailable = 0;
-                    return _theOcLib.MonitoringLib.GetValue(MonitorPackageTDP);                  
+                    return value;
                 }                
                 else
                 {
@@ -778,8 +782,9 @@ namespace OverclockingXtuSdkWrapper
             {
                 if (_theOcLib.MonitoringLib.MonitorIsReady(MonitorCPUUtilization))
                 {
+                    decimal value = _theOcLib.MonitoringLib.GetValue(MonitorCPUUtilization);
                     MonitorUnavailable = 0;
-                    return _theOcLib.MonitoringLib.GetValue(MonitorCPUUtilization);
+                    return value;
                 }
                 else
                 {

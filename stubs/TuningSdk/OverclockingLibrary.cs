@@ -93,7 +93,7 @@ namespace Intel.Overclocking.SDK
             return SimulatedMachine.Current.MonitorValues.ContainsKey(monitorId);
         }
 
-        public decimal GetValue(uint monitorId) => SimulatedMachine.Current.MonitorValues.TryGetValue(monitorId, out var value)
-            ? value : throw new KeyNotFoundException($"No reading for monitor 0x{monitorId:X}");
+        public decimal GetValue(uint monitorId) => SimulatedMachine.Current.MonitorValues.TryGetValue(monitorId, out var value) && value.HasValue
+            ? value.Value : throw new KeyNotFoundException($"No reading for monitor 0x{monitorId:X}");
     }
 }

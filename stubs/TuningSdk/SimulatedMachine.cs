@@ -25,8 +25,8 @@ namespace TuningSdk
         public bool TurboBoostEnabled { get; set; } = true;
         public string AllowedTurboBins { get; set; } = "2";
         public SystemCompatibility CompatibilityFlags { get; set; } = SystemCompatibility.SYSTEM_OK;
-        /// <summary>Monitor readings by monitor id; an id that is missing has no reading.</summary>
-        public Dictionary<uint, decimal> MonitorValues { get; set; } = new Dictionary<uint, decimal>
+        /// <summary>Monitor readings by monitor id; an id that is missing is not ready, and one whose value is null fails to read.</summary>
+        public Dictionary<uint, decimal?> MonitorValues { get; set; } = new Dictionary<uint, decimal?>
         {
             [0x3F2] = 5200m, [0x3F3] = 3900m, [0xA1000001] = 62m, [0x3E8] = 125m, [0x3F0] = 35m,
         };

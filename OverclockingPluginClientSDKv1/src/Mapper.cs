@@ -72,11 +72,11 @@ namespace Overclocking.Plugin.ClientSDK.v1
         /// </summary>
         public static AutoOCPageData ToAutoOCPageData(this Plugin.Contract.DataObjects.AutoOverclockingPageData result)
         {
-            AutoOCMonitorInfo pCurInfo = new AutoOCMonitorInfo(result.PCoreFreq, GetMonitorReturnCodeEnumListFromValueList(result.PCoreMonitorAvailabilityReturnCode));
-            AutoOCMonitorInfo eCurInfo = new AutoOCMonitorInfo(result.ECoreFreq, GetMonitorReturnCodeEnumListFromValueList(result.ECoreMonitorAvailabilityReturnCode));
-            AutoOCMonitorInfo cpuUtilInfo = new AutoOCMonitorInfo(result.CpuUtilization, GetMonitorReturnCodeEnumListFromValueList(result.CpuUtilMonitorAvailabilityReturnCode));
-            AutoOCMonitorInfo powerInfo = new AutoOCMonitorInfo(result.PackageTDP, GetMonitorReturnCodeEnumListFromValueList(result.PackageTDPMonitorAvailabilityReturnCode));
-            AutoOCMonitorInfo tempInfo = new AutoOCMonitorInfo(result.PackageTemp, GetMonitorReturnCodeEnumListFromValueList(result.PackageTempMonitorAvailabilityReturnCode));
+            AutoOCMonitorInfo pCurInfo = new AutoOCMonitorInfo(result.PCoreFreq, GetMonitorReturnCodeEnumFromValue(result.PCoreMonitorAvailabilityReturnCode));
+            AutoOCMonitorInfo eCurInfo = new AutoOCMonitorInfo(result.ECoreFreq, GetMonitorReturnCodeEnumFromValue(result.ECoreMonitorAvailabilityReturnCode));
+            AutoOCMonitorInfo cpuUtilInfo = new AutoOCMonitorInfo(result.CpuUtilization, GetMonitorReturnCodeEnumFromValue(result.CpuUtilMonitorAvailabilityReturnCode));
+            AutoOCMonitorInfo powerInfo = new AutoOCMonitorInfo(result.PackageTDP, GetMonitorReturnCodeEnumFromValue(result.PackageTDPMonitorAvailabilityReturnCode));
+            AutoOCMonitorInfo tempInfo = new AutoOCMonitorInfo(result.PackageTemp, GetMonitorReturnCodeEnumFromValue(result.PackageTempMonitorAvailabilityReturnCode));
             // GetMonitLibErrorCodeEnumListFromValueList enumerates its list without a null check,
             // so a null MonitoringLibErrorCodelist throws here.
             return new AutoOCPageData(result.IsIsoOn, pCurInfo, eCurInfo, tempInfo, powerInfo, cpuUtilInfo, GetMonitLibErrorCodeEnumListFromValueList(result.MonitoringLibErrorCodelist))
@@ -117,8 +117,7 @@ namespace Overclocking.Plugin.ClientSDK.v1
                 // of a member with no name.
                 return IsoState.Undefined;
             }
-            IsoState stateCode = (IsoState)isoState;
-            return stateCode;
+            return (IsoState)isoState;
         }
 
         // Private methods defined to avoid direct casting of int value to enum.
@@ -136,14 +135,13 @@ namespace Overclocking.Plugin.ClientSDK.v1
             {
                 return PollingReturnCode.Undefined;
             }
-            PollingReturnCode retCode = (PollingReturnCode)returnCode.Value;
-            return retCode;
+            return (PollingReturnCode)returnCode.Value;
         }
 
         /// <summary>
-        /// Despite its name, this handles a single code. An unknown code maps to Undefined.
+        /// An unknown code maps to Undefined.
         /// </summary>
-        private static MonitorAvailabilityReturnCode GetMonitorReturnCodeEnumListFromValueList(int retCode)
+        private static MonitorAvailabilityReturnCode GetMonitorReturnCodeEnumFromValue(int retCode)
         {
             MonitorAvailabilityReturnCode returnCode;
             if (System.Enum.IsDefined(typeof(MonitorAvailabilityReturnCode), retCode))
@@ -166,8 +164,7 @@ namespace Overclocking.Plugin.ClientSDK.v1
             {
                 if (System.Enum.IsDefined(typeof(MonitoringLibErrorCode), returnCode))
                 {
-                    MonitoringLibErrorCode errorCode = (MonitoringLibErrorCode)returnCode;
-                    errorCodeList.Add(errorCode);
+                    errorCodeList.Add((MonitoringLibErrorCode)returnCode);
                 }
                 else
                 {

@@ -302,8 +302,7 @@ namespace OverclockingXtuSdkWrapper
         {
             try
             {
-                bool bRetVal = _theOcLib.Initialize();
-                return bRetVal;
+                return _theOcLib.Initialize();
             }
             catch (Exception ex)
             {

@@ -1,6 +1,5 @@
 namespace Overclocking.Plugin.ClientSDK.v1.DataObjects
 {
-    using Overclocking.Plugin.ClientSDK.v1.DataObjects;
     using Overclocking.Plugin.ClientSDK.v1.Enums;
     using System.Collections.Generic;
 
